@@ -234,12 +234,11 @@ namespace GoogolTech_GTS
         public override int Axis_LmtsOn(short cardIndex, short axisIndex, short lmtType = MC_LIMIT_ALL)
         {
 
-            // The default MC_LIMIT_ALL (-1) applies both the positive and negative limits. The
-            // error log names GT_LmtsOff even though GT_LmtsOn is the call.
+            // The default MC_LIMIT_ALL (-1) applies both the positive and negative limits.
             int ret = gts.mc.GT_LmtsOn(cardIndex, axisIndex, lmtType);     //允许指定轴的限位保护功能。
             if (ret != 0)
             {
-                Log.LogErr(string.Format("Card:{0} Axis:{1} GT_LmtsOff return error:{2}", cardIndex, axisIndex, ret));
+                Log.LogErr(string.Format("Card:{0} Axis:{1} GT_LmtsOn return error:{2}", cardIndex, axisIndex, ret));
                 return ret;
             }
             return 0;
@@ -620,7 +619,7 @@ namespace GoogolTech_GTS
             ret= gts.mc.GT_GetJogPrm(cardIndex, axisIndex, out jogPrm);
             if (ret != 0)
             {
-                Log.LogErr(string.Format("Card:{0} Axis:{1} GT_PrfJog return error:{2}", cardIndex, axisIndex, ret));
+                Log.LogErr(string.Format("Card:{0} Axis:{1} GT_GetJogPrm return error:{2}", cardIndex, axisIndex, ret));
                 return ret;
             }
 
@@ -779,13 +778,12 @@ namespace GoogolTech_GTS
             int val = -1;
             if (ReadIn(cardIndex,di_type, ref val) != 0)
             {
-                Log.LogErr(string.Format("GoogolTch_GTS ReadInBit cardIndex:{0} in_index:{1} 读取错误", cardIndex, di_type));
-                return val;
+                Log.LogErr(string.Format("GoogolTch_GTS ReadInBit cardIndex:{0} in_index:{1} 读取错误", cardIndex, in_index));
+                return -1;
             }
            
             // The channel number is one-based here: in_index 1 reads bit 0 and in_index 3 reads
-            // bit 2, so (val >> 2) & 1. On a failed read val is returned as it stands after the
-            // failed call, not as a separate error code.
+            // bit 2, so (val >> 2) & 1.
             return ((val >> (in_index - 1)) & 0x01);
         }
 
@@ -804,10 +802,9 @@ namespace GoogolTech_GTS
                 return 1;
             }
            
-            // Unlike ReadInBit, the channel number is used here as a zero-based shift: out_index 0
-            // reads bit 0. A failed read returns 1, which callers cannot tell apart from a high
+            // A failed read returns 1, which callers cannot tell apart from a high
             // bit.
-            return ((val >> (out_index)) & 0x01);
+            return ((val >> (out_index - 1)) & 0x01);
         }
         /// <summary>
         /// 写HardWare的指定bit通道 用于自动操作中
