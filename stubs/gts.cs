@@ -115,6 +115,18 @@ namespace gts
         }
 
         /// <summary>
+        /// Applies set to the axis, or refuses when the card is not open or the axis leaves 1..8.
+        /// </summary>
+        static short With(short cardNum, short axis, Action<Axis> set)
+        {
+            Axis a = At(cardNum, axis);
+            if (a == null)
+                return ERR;
+            set(a);
+            return 0;
+        }
+
+        /// <summary>
         /// Axes of an open card whose bits are set in mask (axis n = bit n-1), or null.
         /// </summary>
         static List<Axis> Masked(short cardNum, int mask)
@@ -219,20 +231,12 @@ namespace gts
 
         public static short GT_AxisOn(short cardNum, short axis)
         {
-            Axis a = At(cardNum, axis);
-            if (a == null)
-                return ERR;
-            a.servo = true;
-            return 0;
+            return With(cardNum, axis, a => a.servo = true);
         }
 
         public static short GT_AxisOff(short cardNum, short axis)
         {
-            Axis a = At(cardNum, axis);
-            if (a == null)
-                return ERR;
-            a.servo = false;
-            return 0;
+            return With(cardNum, axis, a => a.servo = false);
         }
 
         public static short GT_AlarmOn(short cardNum, short axis)
@@ -257,20 +261,12 @@ namespace gts
 
         public static short GT_PrfTrap(short cardNum, short axis)
         {
-            Axis a = At(cardNum, axis);
-            if (a == null)
-                return ERR;
-            a.jog = false;
-            return 0;
+            return With(cardNum, axis, a => a.jog = false);
         }
 
         public static short GT_PrfJog(short cardNum, short axis)
         {
-            Axis a = At(cardNum, axis);
-            if (a == null)
-                return ERR;
-            a.jog = true;
-            return 0;
+            return With(cardNum, axis, a => a.jog = true);
         }
 
         public static short GT_GetTrapPrm(short cardNum, short axis, out TTrapPrm pPrm)
@@ -313,20 +309,12 @@ namespace gts
 
         public static short GT_SetVel(short cardNum, short axis, double vel)
         {
-            Axis a = At(cardNum, axis);
-            if (a == null)
-                return ERR;
-            a.vel = vel;
-            return 0;
+            return With(cardNum, axis, a => a.vel = vel);
         }
 
         public static short GT_SetPos(short cardNum, short axis, int pos)
         {
-            Axis a = At(cardNum, axis);
-            if (a == null)
-                return ERR;
-            a.target = pos;
-            return 0;
+            return With(cardNum, axis, a => a.target = pos);
         }
 
         public static short GT_Update(short cardNum, int mask)
