@@ -324,7 +324,12 @@ namespace GoogolTech_GTS
         public override int Axis_Home(short cardIndex, short axisIndex, ushort homeType, long pos, long offset, double vel)
         {
             gts.mc.THomePrm homeprm;
-            gts.mc.GT_GetHomePrm(cardIndex, axisIndex, out homeprm);
+            short ret = gts.mc.GT_GetHomePrm(cardIndex, axisIndex, out homeprm);
+            if (ret != 0)
+            {
+                Log.LogErr(string.Format("Card:{0} Axis:{1} GT_GetHomePrm return error:{2}", cardIndex, axisIndex, ret));
+                return ret;
+            }
             // homeType indexes m_homeType directly, so only 0 and 1 are valid; any other value
             // throws IndexOutOfRangeException. It also picks the direction: 0 searches in the
             // negative direction and 1 in the positive.
@@ -333,16 +338,19 @@ namespace GoogolTech_GTS
             homeprm.edge = 0;
             homeprm.velHigh = vel;
             // Speeds are derived from vel: for vel = 50, the high speed is 50, the low speed is 5,
-            // and acc and dec are 0.5. offset is never used, and pos sets the search distance
-            // after truncation to int.
+            // and acc and dec are 0.5. offset and pos, the search distance, are truncated to int.
             homeprm.velLow = vel/10;
             homeprm.acc = vel / 100;
             homeprm.dec = vel / 100;
+            homeprm.homeOffset = (int)offset;
             homeprm.searchHomeDistance = (int)pos;
 
-            // The results of GT_GetHomePrm and GT_GoHome are never checked, so this method returns
-            // 0 even when homing did not start.
-            short ret = gts.mc.GT_GoHome(cardIndex, axisIndex, ref homeprm);
+            ret = gts.mc.GT_GoHome(cardIndex, axisIndex, ref homeprm);
+            if (ret != 0)
+            {
+                Log.LogErr(string.Format("Card:{0} Axis:{1} GT_GoHome return error:{2}", cardIndex, axisIndex, ret));
+                return ret;
+            }
             return 0;
         }
 
@@ -355,10 +363,14 @@ namespace GoogolTech_GTS
         public override short Axis_IsHomeOk(short cardIndex, short axisIndex)
         {
             gts.mc.THomeStatus tHomeStatus;
-            // The return code is overwritten below, so a failed status query is read from whatever
-            // tHomeStatus holds. The result is 0 when homing has finished and 1 while it is still
-            // running.
+            // The result is 0 when homing has finished, 1 while it is still running, and the
+            // library's error code when the status query fails.
             short ret = gts.mc.GT_GetHomeStatus(cardIndex, axisIndex, out tHomeStatus);
+            if (ret != 0)
+            {
+                Log.LogErr(string.Format("Card:{0} Axis:{1} GT_GetHomeStatus return error:{2}", cardIndex, axisIndex, ret));
+                return ret;
+            }
 
             if (tHomeStatus.run == 0)
                 ret = 0;  //回原点结束。
@@ -664,6 +676,11 @@ namespace GoogolTech_GTS
             int axisMask = 1 << axisIndex - 1;
 
             int ret = gts.mc.GT_Stop(cardIndex,axisMask,0 );
+            if (ret != 0)
+            {
+                Log.LogErr(string.Format("Card:{0} Axis:{1} GT_Stop return error:{2}", cardIndex, axisIndex, ret));
+                return ret;
+            }
             return 0;
         }
 
@@ -680,7 +697,11 @@ namespace GoogolTech_GTS
             int axisMask = 1 << axisIndex - 1;
 
             int ret = gts.mc.GT_Stop(cardIndex, axisMask, axisMask);
-            
+            if (ret != 0)
+            {
+                Log.LogErr(string.Format("Card:{0} Axis:{1} GT_Stop return error:{2}", cardIndex, axisIndex, ret));
+                return ret;
+            }
             return 0;
         }
         /// <summary>
@@ -799,11 +820,9 @@ namespace GoogolTech_GTS
             int val = -1;
             if (ReadOut(cardIndex, do_type, ref val) != 0)
             {
-                return 1;
+                return -1;
             }
            
-            // A failed read returns 1, which callers cannot tell apart from a high
-            // bit.
             return ((val >> (out_index - 1)) & 0x01);
         }
         /// <summary>

@@ -20,6 +20,7 @@ namespace gts
             public double velLow;
             public double acc;
             public double dec;
+            public int homeOffset;
             public int searchHomeDistance;
         }
 
@@ -401,15 +402,16 @@ namespace gts
         }
 
         /// <summary>
-        /// The simulated machine's home switch sits at position 0: the search runs there at velHigh.
+        /// The simulated machine's home switch sits at position 0: the search runs at velHigh, which
+        /// must be above 0, and ends homeOffset past the switch.
         /// </summary>
         public static short GT_GoHome(short cardNum, short axis, ref THomePrm pHomePrm)
         {
             Axis a = At(cardNum, axis);
-            if (a == null)
+            if (a == null || pHomePrm.velHigh <= 0)
                 return ERR;
             a.home = pHomePrm;
-            Start(a, 0, pHomePrm.velHigh, true);
+            Start(a, pHomePrm.homeOffset, pHomePrm.velHigh, true);
             return 0;
         }
 

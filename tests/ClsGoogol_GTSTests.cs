@@ -170,14 +170,17 @@ namespace GoogolTech_GTS_Tests
         public void Home_TypeSetsTheDirection_AndSpeedsComeFromVel()
         {
             gts.mc.THomePrm prm;
-            card.Axis_Home(CARD, AXIS, 0, 5000, 0, 50);
+            card.Axis_Home(CARD, AXIS, 0, 5000, 200, 50);
             gts.mc.GT_GetHomePrm(CARD, AXIS, out prm);
             Assert.Equal(-1, prm.moveDir);
-            Assert.Equal((50.0, 5.0, 0.5, 0.5, 5000), (prm.velHigh, prm.velLow, prm.acc, prm.dec, prm.searchHomeDistance));
+            Assert.Equal((50.0, 5.0, 0.5, 0.5, 5000, 200), (prm.velHigh, prm.velLow, prm.acc, prm.dec, prm.searchHomeDistance, prm.homeOffset));
             card.Axis_Home(CARD, AXIS, 1, 5000, 0, 50);
             gts.mc.GT_GetHomePrm(CARD, AXIS, out prm);
             Assert.Equal(1, prm.moveDir);
             Assert.Throws<IndexOutOfRangeException>(() => card.Axis_Home(CARD, AXIS, 2, 5000, 0, 50));
+            Logged();
+            Assert.NotEqual(0, card.Axis_Home(CARD, AXIS, 0, 5000, 0, 0));
+            Assert.Contains("GT_GoHome", Assert.Single(Logged()));
         }
 
         [Fact]
@@ -231,6 +234,9 @@ namespace GoogolTech_GTS_Tests
                 ("GT_GetEncPos", () => card.Get_Current_Encoder_Pos(CARD, AXIS, out pos)),
                 ("GT_PrfTrap", () => card.Move_Pos(CARD, AXIS, 1, 1, 1, 1)),
                 ("GT_PrfJog", () => card.VMove(CARD, AXIS, 1, 1, 1, 1)),
+                ("GT_Stop", () => card.Axis_EStop(CARD, AXIS)),
+                ("GT_GetHomePrm", () => card.Axis_Home(CARD, AXIS, 0, 5000, 0, 1)),
+                ("GT_GetHomeStatus", () => card.Axis_IsHomeOk(CARD, AXIS)),
                 ("GT_GetDo", () => card.ReadOut(CARD, GPO, ref val)),
                 ("GT_SetDoBit", () => card.WriteOutbit(CARD, 1, 1, GPO)),
             };
